@@ -105,7 +105,7 @@ public class SpawnEnermies : MonoBehaviour
 
     IEnumerator SpawnBacteriaLoop()
     {
-        while (true)
+        while (player != null && bubble != null)
         {
             SpawnBacteriaEnemy();
             yield return new WaitForSeconds(bacteriaSpawnTime);
@@ -114,7 +114,7 @@ public class SpawnEnermies : MonoBehaviour
 
       IEnumerator SpawnGiantLoop()
     {
-        while (true)
+        while (player != null && bubble != null)
         {
             SpawnGiantEnemy();
             yield return new WaitForSeconds(giantSpawnTime);
@@ -123,7 +123,7 @@ public class SpawnEnermies : MonoBehaviour
 
     IEnumerator SpawnAssLoop()
     {
-        while (true)
+        while (player != null && bubble != null)
         {
             SpawnAssEnemy();
             // The delay is read anew on each pass, so changes made in Update take effect from the
@@ -134,7 +134,7 @@ public class SpawnEnermies : MonoBehaviour
 
     IEnumerator SpawnStayLoop()
     {
-        while (true)
+        while (player != null && bubble != null)
         {
             SpawnStayEnemy();
             yield return new WaitForSeconds(staySpawnTime);
@@ -174,7 +174,7 @@ public class SpawnEnermies : MonoBehaviour
         {
             spawnPosition = GetRandomPositionInBubble();
 
-            // Relies on Start having found the player; these loops only start when it did.
+            // Relies on the player being there; these loops only run while it and the bubble are.
             if (Vector2.Distance(spawnPosition, player.position) >= minSpawnDistance)
             {
                 return spawnPosition;

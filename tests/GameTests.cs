@@ -37,9 +37,12 @@ public class GameTests
         var log = new StringWriter();
         Console.SetOut(log);
         scene.Command("click");
-        scene.Command(destroy);
         scene.Command("wait 1");
-        Assert.True(Tap.endUI.activeSelf && Tap.buttom.activeSelf);
+        scene.Command(destroy);
+        int Spawned() => Scene.EnemyTags.Sum(tag => GameObject.FindGameObjectsWithTag(tag).Length);
+        int spawned = Spawned();
+        scene.Command("wait 3");
+        Assert.True(Tap.endUI.activeSelf && Tap.buttom.activeSelf && Spawned() == spawned);
         Assert.Single(log.ToString().Split('\n'), line => line.Contains("Game Over"));
     }
 
